@@ -114,7 +114,7 @@ namespace JallaNia.Viewer
             _viewer = new JuGeMuViewer();
             _viewer.Dock = System.Windows.Forms.DockStyle.Fill;
             toolStripContainerMain.ContentPanel.Controls.Add(_viewer);
-            _viewer.MouseMode = JuGeMuViewer.MouseModeType.Pan;
+            _viewer.MouseMode = JuGeMuViewer.MouseModeType.Drag;
             this._viewer.ImageLoaded += new System.EventHandler(this._viewer_ImageLoaded);
             this._viewer.ImageUpdated += new System.EventHandler(this._viewer_ImageUpdated);
             this._viewer.TelescopeClosed += new System.EventHandler(this._viewer_TelescopeClosed);
@@ -861,7 +861,7 @@ namespace JallaNia.Viewer
                 }
 
                 // 最初は回転0
-                _viewer.Angle = JuGeMuViewer.Rotation.Angle0;
+                _viewer.Angle = JuGeMuViewer.Rotation.Degree0;
 
                 // 画像を読み込む
                 _viewer.FilePath = _currentFile;
@@ -873,7 +873,7 @@ namespace JallaNia.Viewer
                     // gives 10, which is not over MAKIMONO_RATIO, and opens fitted to the window.
                     // An 11000×1000 page gives 11 and opens fitted to height. A zero height throws
                     // here, and the catch below reports it.
-                    _viewer.SizeMode = JuGeMuViewer.SizeModeType.FitHeight | JuGeMuViewer.SizeModeType.ImageCenter;
+                    _viewer.SizeMode = JuGeMuViewer.SizeModeType.FitHeight | JuGeMuViewer.SizeModeType.AnchorNone;
                 }
                 else
                 {

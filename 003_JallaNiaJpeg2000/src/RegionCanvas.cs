@@ -1,4 +1,3 @@
-using ControllerLib;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -15,12 +14,12 @@ namespace JallaNia.Jpeg2000
 
     public class RegionCanvas : Panel
     {
-        private CalreVia _viewer;
+        private JuGeMuViewer _viewer;
         private Size _imageSize;
         private Rectangle _viewRegion;
         private Point _margin;
         private float _zoom;
-        private CalreVia.Rotation _rotate;
+        private JuGeMuViewer.Rotation _rotate;
         private IContainer components;
 
         public List<RegionDefiner> RegionDefiner { 
@@ -29,7 +28,7 @@ namespace JallaNia.Jpeg2000
             set { ClearRegion(); _displayRegions = value; }
         }
 
-        public CalreVia Viewer
+        public JuGeMuViewer Viewer
         {
             get { return _viewer; }
             set 
@@ -75,7 +74,7 @@ namespace JallaNia.Jpeg2000
         public RegionCanvas()
         {
             InitializeComponent();
-            _viewer = new CalreVia();
+            _viewer = new JuGeMuViewer();
             _viewer.Width = this.Width;
             _viewer.Height = this.Height;
             _viewer.Parent = this;
@@ -84,7 +83,7 @@ namespace JallaNia.Jpeg2000
             this.Layout += new LayoutEventHandler(LayoutChanged);
         }
 
-        public RegionCanvas(CalreVia viewer)
+        public RegionCanvas(JuGeMuViewer viewer)
         {
             InitializeComponent();
             Viewer = viewer;

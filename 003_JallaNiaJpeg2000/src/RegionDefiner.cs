@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using JuGeMuViewer;
+using static JallaNia.Jpeg2000.JuGeMuViewer;
 
 namespace JallaNia.Jpeg2000
 {
