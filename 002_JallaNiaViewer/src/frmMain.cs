@@ -865,6 +865,7 @@ namespace JallaNia.Viewer
 
                 // 画像を読み込む
                 _viewer.FilePath = _currentFile;
+                SetCommandEnable(true, null);
 
                 // 縦横比から、高さにあわせるかを決める
                 if ((_viewer.ImageSize.Width / _viewer.ImageSize.Height) > MAKIMONO_RATIO)
