@@ -41,7 +41,7 @@ namespace JallaNia.Jpeg2000
                 this.Height = _viewer.Height;
                 _imageSize = _viewer.ImageSize;
                 _viewRegion = _viewer.SrcRect;
-                _margin = _viewer.Location;
+                _margin = _viewer.ImageRect.Location;
                 // ZoomPercent is a percentage, so 150 becomes a factor of 1.5.
                 _zoom = _viewer.ZoomPercent / 100f;
                 _rotate = _viewer.Angle;
