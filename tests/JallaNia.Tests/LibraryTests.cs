@@ -40,22 +40,9 @@ namespace JallaNia.Tests
             Ui.Pump(() => loaded > 0);
         }
 
-        int Shown(int x, int y)
-        {
-            using (var shot = new Bitmap(viewer.Width, viewer.Height))
-            {
-                viewer.DrawToBitmap(shot, new Rectangle(Point.Empty, viewer.Size));
-                return shot.GetPixel(x, y).ToArgb();
-            }
-        }
+        int Shown(int x, int y) => Ui.Shown(viewer, x, y);
 
-        /// <summary>Sends a mouse message to the control as the system does.</summary>
-        void Mouse(int msg, int x, int y, int keys = 1)
-        {
-            var m = Message.Create(viewer.Handle, msg, (IntPtr)keys, (IntPtr)((y << 16) | x));
-            viewer.WindowTarget.OnMessage(ref m);
-            Ui.Pump(ms: 30);
-        }
+        void Mouse(int msg, int x, int y, int keys = 1) => Ui.Mouse(viewer, msg, x, y, keys);
 
         void Drag(int x0, int y0, int x1, int y1)
         {

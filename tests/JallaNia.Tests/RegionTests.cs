@@ -39,14 +39,7 @@ namespace JallaNia.Tests
             return new RegionDefiner(region, canvas);
         }
 
-        int Shown(int x, int y)
-        {
-            using (var shot = new Bitmap(viewer.Width, viewer.Height))
-            {
-                viewer.DrawToBitmap(shot, new Rectangle(Point.Empty, viewer.Size));
-                return shot.GetPixel(Math.Max(0, Math.Min(x, viewer.Width - 1)), Math.Max(0, Math.Min(y, viewer.Height - 1))).ToArgb();
-            }
-        }
+        int Shown(int x, int y) => Ui.Shown(viewer, x, y);
 
         /// <summary>The frame stands over the white quarter: white just inside its corners, not just outside.</summary>
         void AssertOverWhiteQuarter(RegionDefiner region)
@@ -73,12 +66,7 @@ namespace JallaNia.Tests
             Ui.Raise(panel, "OnMouseLeave", EventArgs.Empty);
         }
 
-        void ViewerMouse(int msg, int x, int y, int keys)
-        {
-            var m = Message.Create(viewer.Handle, msg, (IntPtr)keys, (IntPtr)((y << 16) | x));
-            viewer.WindowTarget.OnMessage(ref m);
-            Ui.Pump(ms: 50);
-        }
+        void ViewerMouse(int msg, int x, int y, int keys) => Ui.Mouse(viewer, msg, x, y, keys);
 
         [Fact]
         public void FrameStandsOverItsRegionAtEachZoomAndAngle()

@@ -37,6 +37,24 @@ namespace JallaNia.Tests
             throw new MissingFieldException(field);
         }
 
+        /// <summary>The colour a control shows at a point (clamped to the control).</summary>
+        public static int Shown(Control control, int x, int y)
+        {
+            using (var shot = new System.Drawing.Bitmap(control.Width, control.Height))
+            {
+                control.DrawToBitmap(shot, new System.Drawing.Rectangle(System.Drawing.Point.Empty, control.Size));
+                return shot.GetPixel(Math.Max(0, Math.Min(x, control.Width - 1)), Math.Max(0, Math.Min(y, control.Height - 1))).ToArgb();
+            }
+        }
+
+        /// <summary>Sends a mouse message (WM_MOUSEMOVE 0x200, WM_LBUTTONDOWN 0x201, WM_LBUTTONUP 0x202) as the system does.</summary>
+        public static void Mouse(Control control, int msg, int x, int y, int keys)
+        {
+            var m = Message.Create(control.Handle, msg, (IntPtr)keys, (IntPtr)((y << 16) | x));
+            control.WindowTarget.OnMessage(ref m);
+            Pump(ms: 30);
+        }
+
         /// <summary>Calls a private method.</summary>
         public static void Call(object target, string method, params object[] args) =>
             target.GetType().GetMethod(method, Any).Invoke(target, args);
