@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 
 namespace JallaNia.Viewer
@@ -14,7 +15,7 @@ namespace JallaNia.Viewer
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new frmMain(args.Length > 0 ? args[0] : string.Empty));
+            Application.Run(new frmMain(args.Length > 0 ? Path.GetFullPath(args[0]) : string.Empty));
         }
     }
 }

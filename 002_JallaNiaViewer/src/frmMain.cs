@@ -1012,24 +1012,16 @@ namespace JallaNia.Viewer
                 // 印刷サイズ計算
                 double ratio = 1;
 
+                // Printable area: the visible clip, or the page bounds where that clip is empty (as on
+                // Mono's printers).
+                RectangleF area = e.Graphics.VisibleClipBounds;
+                if (area.IsEmpty) area = e.PageBounds;
+
                 // 横倍率と縦倍率の低い方に合わせる
                 // 打ち出し領域より大きかったら小さく印刷
-                if (isize.Width > isize.Height)
+                if (isize.Width > area.Width || isize.Height > area.Height)
                 {
-                    // Only the longer side is compared with the printable area. For 4000×3000 on
-                    // an 800×1100 area: ratio = 800 / 4000 = 0.2, giving 800×600. Pages smaller
-                    // than the area print at ratio 1.
-                    if (isize.Width > e.Graphics.VisibleClipBounds.Width)
-                    {
-                        ratio = e.Graphics.VisibleClipBounds.Width / isize.Width;
-                    }
-                }
-                else
-                {
-                    if (isize.Height > e.Graphics.VisibleClipBounds.Height)
-                    {
-                        ratio = e.Graphics.VisibleClipBounds.Height / isize.Height;
-                    }
+                    ratio = Math.Min(area.Width / isize.Width, area.Height / isize.Height);
                 }
                 // Casting to int truncates, so the printed size can be up to one pixel smaller
                 // than the exact scale.
@@ -1037,8 +1029,8 @@ namespace JallaNia.Viewer
 
                 // 印刷はここで中央指定しないと救えない
                 Rectangle dstRect = new Rectangle(
-                ((int)e.Graphics.VisibleClipBounds.Width - resizedIsize.Width) / 2,
-                ((int)e.Graphics.VisibleClipBounds.Height - resizedIsize.Height) / 2,
+                ((int)area.Width - resizedIsize.Width) / 2,
+                ((int)area.Height - resizedIsize.Height) / 2,
                 resizedIsize.Width,
                 resizedIsize.Height);
 

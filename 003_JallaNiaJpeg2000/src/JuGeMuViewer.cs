@@ -1318,8 +1318,6 @@ namespace JallaNia.Jpeg2000 {
 				e.Cancel = true;
 				return;
 			}
-			m_flgLockPrint = true;
-
 			// e、srcRect、destRectチェック
 			if (EventArgs.Empty == e || (e == null)) {
 				throw new ArgumentException();
@@ -1330,6 +1328,7 @@ namespace JallaNia.Jpeg2000 {
 			if (Rectangle.Empty == pageRect || pageRect.Width < 0 || pageRect.Height < 0) {
 				throw new ArgumentException();
 			}
+			m_flgLockPrint = true;
 
 			// Bitmap生成
 			Bitmap retBmp = new Bitmap(pageRect.Width, pageRect.Height);
@@ -1435,7 +1434,7 @@ namespace JallaNia.Jpeg2000 {
 				// The low word of lParam is x and the high word is y; 0x00C80064 gives x = 100 and
 				// y = 200. Each word is taken unsigned, so it is in 0..65535. Returning skips
 				// base.WndProc, so the base class does not raise a second event for this message.
-				OnMouseMove(new MouseEventArgs((MouseButtons) (int) m.WParam.ToInt64(), 0, (int) (position & 0xFFFF), (int) ((position >> 16) & 0xFFFF), (int) 0));
+				OnMouseMove(new MouseEventArgs((MouseButtons) (int) (m.WParam.ToInt64() << 20), 0, (int) (position & 0xFFFF), (int) ((position >> 16) & 0xFFFF), (int) 0));
 				return;
 
 			case(0x0201): // WM_LBUTTONDOWN

@@ -207,7 +207,10 @@ namespace JallaNia.Tests
             viewer.MouseMode = MouseModeType.Drag;
             viewer.ZoomPercent = 800;
             var before = viewer.SrcRect;
+            var moved = MouseButtons.None;
+            viewer.MouseMove += (s, e) => moved = e.Button;
             Drag(200, 150, 120, 110);                              // 80 x 40 pixels = 10 x 5 image pixels
+            Assert.Equal(MouseButtons.Left, moved);
             var after = viewer.SrcRect;
             Assert.Equal(before.X + 10, after.X);
             Assert.Equal(before.Y + 5, after.Y);
@@ -335,6 +338,9 @@ namespace JallaNia.Tests
                 Assert.Equal(Blue, page.GetPixel(150, 150).ToArgb());
                 Assert.Equal(0, page.GetPixel(150, 90).A);
                 Assert.Throws<ArgumentException>(() => viewer.Print(e, Rectangle.Empty, new Rectangle(0, 0, 5, 5)));
+                viewer.Print(e, new Rectangle(100, 50, 100, 50), new Rectangle(0, 0, 40, 20));   // not locked by the refused call
+                Assert.False(e.Cancel);
+                Assert.Equal(White, page.GetPixel(20, 10).ToArgb());
             }
         }
 
@@ -350,6 +356,7 @@ namespace JallaNia.Tests
         [Fact]
         public void RemoteSettingsAreCheckedAndKept()
         {
+            Assert.Equal(Path.GetFullPath(Path.GetTempPath() + @"JuGeMuViewer\"), viewer.CacheDir);
             var cache = Path.Combine(Path.GetTempPath(), "jallania-cache-" + Guid.NewGuid().ToString("N"));
             viewer.CacheDir = cache;
             Assert.True(Directory.Exists(cache));
@@ -367,6 +374,8 @@ namespace JallaNia.Tests
             Assert.Equal("proxy.example:8080", viewer.Proxy);
             Assert.Throws<ArgumentException>(() => viewer.Proxy = "a:b:c");
             Assert.Equal("proxy.example:8080", viewer.Proxy);
+            viewer.Proxy = "";
+            Assert.Equal("", viewer.Proxy);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using JallaNia.Jpeg2000;
 using JallaNia.Viewer;
@@ -94,6 +95,34 @@ namespace JallaNia.Tests
             Click("tbPagePrev");
             Assert.Equal("3/4", Page);
             Assert.True(C<ToolStripButton>("tbZoomIn").Enabled);
+        }
+
+        [Fact]
+        public void RelativeStartPathOpensItsFolderAsPages()
+        {
+            var main = typeof(frmMain).Assembly.GetType("JallaNia.Viewer.Program").GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            var folder = Environment.CurrentDirectory;
+            string[] pages = null;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                if (!(Application.OpenForms.OfType<frmMain>().FirstOrDefault() is frmMain shown)) return;
+                timer.Stop();
+                pages = Ui.Get<ToolStripComboBox>(shown, "cmbFileList").Items.Cast<string>().ToArray();
+                shown.Close();
+            };
+            try
+            {
+                Environment.CurrentDirectory = Path.GetDirectoryName(Pages("p2.jp2"));
+                timer.Start();
+                Assert.Empty(Ui.Dialogs(() => main.Invoke(null, new object[] { new[] { "p2.jp2" } })));
+            }
+            finally
+            {
+                timer.Dispose();
+                Environment.CurrentDirectory = folder;
+            }
+            Assert.Equal(new[] { "p1.jp2", "p2.jp2", "p3.jp2", "p4.jp2" }, pages);
         }
 
         [Fact]
@@ -317,6 +346,42 @@ namespace JallaNia.Tests
             Assert.Equal(Color.FromArgb(0, 255, 0).ToArgb(), page.GetPixel(80, 60).ToArgb());
             Assert.Equal(Color.Blue.ToArgb(), page.GetPixel(20, 90).ToArgb());
             Assert.Equal(Color.Black.ToArgb(), page.GetPixel(50, 105).ToArgb());
+        }
+
+        [Fact]
+        public void PrintPageReducesAPageLargerBothWaysByTheLowerRatio()
+        {
+            Start(Ui.Data("big/big.jp2"));                           // 2000 x 2000 to 100 x 100 at y 25
+            var page = PrintPage(PrintRange.AllPages, 100, 150);
+            Assert.Equal(Color.Black.ToArgb(), page.GetPixel(50, 22).ToArgb());
+            Assert.NotEqual(Color.Black.ToArgb(), page.GetPixel(1, 28).ToArgb());
+            Assert.NotEqual(Color.Black.ToArgb(), page.GetPixel(98, 122).ToArgb());
+            Assert.Equal(Color.Black.ToArgb(), page.GetPixel(50, 128).ToArgb());
+        }
+
+        [DllImport("gdiplus.dll")]
+        static extern int GdipGetPostScriptGraphicsContext(string file, int width, int height, double dpiX, double dpiY, ref IntPtr graphics);
+
+        [Fact]
+        public void PrintPageCentresOnThePageWhereThePrinterHasNoVisibleClip()
+        {
+            Start(Pages("p1.jp2"));
+            var file = Path.GetTempFileName();
+            var native = IntPtr.Zero;
+            GdipGetPostScriptGraphicsContext(file, 827 * 72 / 100, 1169 * 72 / 100, 300, 300, ref native);   // A4, as Mono prints
+            using (var g = Graphics.FromHdc(native))
+            {
+                Assert.True(g.VisibleClipBounds.IsEmpty);
+                var a4 = new Rectangle(0, 0, 827, 1169);
+                Assert.Empty(Ui.Dialogs(() => Ui.Call(form, "pd_PrintPage", this, new PrintPageEventArgs(g, a4, a4, new PageSettings()))));
+            }
+            // in points from the bottom left: 200 x 100 at 1/100 in is 144 x 72 pt, centred on 595 x 841
+            var box = File.ReadLines(file).First(l => l.StartsWith("%%BoundingBox:")).Split(' ').Skip(1).Select(int.Parse).ToArray();
+            File.Delete(file);
+            Assert.InRange(box[2] - box[0], 142, 146);
+            Assert.InRange(box[3] - box[1], 70, 74);
+            Assert.InRange(box[0] + box[2], 593, 597);
+            Assert.InRange(box[1] + box[3], 839, 843);
         }
 
         [Fact]
