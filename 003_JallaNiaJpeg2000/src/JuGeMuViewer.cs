@@ -108,6 +108,9 @@ namespace JallaNia.Jpeg2000 {
 		// KduException発生時のコールバックメソッドデリゲート
 		EXCEPTIONCB m_cb = null;
 
+		// ライブラリに渡したコールバック(ライブラリが呼ぶ間、回収されないように保持する)
+		EXCEPTIONCB m_exceptionCb = null;
+
 		// 新規表示判定用の画像ファイル名
 		string m_his_filepath = "";
 
@@ -153,13 +156,15 @@ namespace JallaNia.Jpeg2000 {
 				filepath = value;
 				// A null or empty path clears the display and skips the load and the result check.
 				if( string.IsNullOrEmpty( value ) ) {
-					ctrlLib.SetFileName( value );
+					if( this.DesignMode == false && ctrlLib != null ) {
+						ctrlLib.SetFileName( value );
+					}
 					return;
 				}
 				int ret = 0;
 				if( this.DesignMode == false && ctrlLib != null ) {
-					EXCEPTIONCB exceptionCb = new EXCEPTIONCB( throwException );
-					setExceptionFunction( exceptionCb );
+					m_exceptionCb = new EXCEPTIONCB( throwException );
+					setExceptionFunction( m_exceptionCb );
 					// プロパティ設定より前に呼び出されるのでプロパティ設定時の検索用
 					this.OnFileChanged( );
 					ret = ctrlLib.SetFileName( value );
@@ -309,7 +314,7 @@ namespace JallaNia.Jpeg2000 {
 						throw new ArgumentException( );
 					}
 					ushort port;
-					if( ushort.TryParse( spl[1], out port ) ) {
+					if( ushort.TryParse( spl[1], out port ) && this.DesignMode == false && ctrlLib != null ) {
 						ctrlLib.SetProxyAddress( spl[0] );
 						ctrlLib.SetProxyPort( port.ToString( ) );
 					}
@@ -317,7 +322,9 @@ namespace JallaNia.Jpeg2000 {
 				else {
 					// Without a colon the whole string is sent as the address, and the port is not
 					// changed.
-					ctrlLib.SetProxyAddress( proxy );
+					if( this.DesignMode == false && ctrlLib != null ) {
+						ctrlLib.SetProxyAddress( proxy );
+					}
 				}
 			}
 		}
@@ -995,7 +1002,7 @@ namespace JallaNia.Jpeg2000 {
 			get
 			{
 				if( this.DesignMode == false && ctrlLib != null ) {
-					ctrlLib.GetScrollBarH();
+					scrollbarh = ctrlLib.GetScrollBarH();
 				}
 				return scrollbarh;
 			}
@@ -1357,6 +1364,7 @@ namespace JallaNia.Jpeg2000 {
 			graph.ReleaseHdc();
 			graph.Dispose();
 			e.Graphics.DrawImage(retBmp, pageRect);
+			retBmp.Dispose();
 			// The whole image is printed on one page.
 			e.HasMorePages = false;
 			m_flgLockPrint = false;
@@ -1449,7 +1457,9 @@ namespace JallaNia.Jpeg2000 {
 			case(0x0202): // WM_LBUTTONUP
 			case(0x0205):	// WM_RBUTTONUP
 				position = (long)m.LParam;
-				OnMouseUp(new MouseEventArgs((MouseButtons) (int) (m.WParam.ToInt64() << 20), 0, (int) (position & 0xFFFF), (int) ((position >> 16) & 0xFFFF), (int) 0));
+				// wParam no longer holds the released button, so its MK_ flag (MK_LBUTTON 0x1 or
+				// MK_RBUTTON 0x2) is added from the message.
+				OnMouseUp(new MouseEventArgs((MouseButtons) (int) ((m.WParam.ToInt64() | (m.Msg == 0x0202 ? 0x1 : 0x2)) << 20), 0, (int) (position & 0xFFFF), (int) ((position >> 16) & 0xFFFF), (int) 0));
 				return;
 			
 			case(0x0465):	// WM_TELESCOPECLOSE
@@ -1530,9 +1540,11 @@ namespace JallaNia.Jpeg2000 {
 					ctrlLib.SetMouseMode( 0 );
 				}
 				catch(DllNotFoundException ex) {
+					ctrlLib = null;
 					System.Console.WriteLine( ex.Message );
 				}
 				catch(Exception ex) {
+					ctrlLib = null;
 					System.Console.WriteLine( ex.Message );
 				}
 			}
@@ -1573,6 +1585,10 @@ namespace JallaNia.Jpeg2000 {
 			if( disposing && components != null ) {
 				components.Dispose( );
 			}
+			if( disposing && ctrlLib != null ) {
+				ctrlLib.Dispose( );
+				ctrlLib = null;
+			}
 			base.Dispose( disposing );
 		}
 
@@ -1601,7 +1617,7 @@ namespace JallaNia.Jpeg2000 {
 			Graphics g = e.Graphics;
 			Pen p = new Pen( Color.Black );
 			g.DrawRectangle( p, rect ); 
-			g.Dispose( );
+			p.Dispose( );
 		}
 		#endregion PAINT
 

@@ -33,7 +33,15 @@ namespace JallaNia.Jpeg2000
             get { return _viewer; }
             set 
             { 
+                // The viewer that is replaced, such as the one the default constructor made, is
+                // let go with its handlers.
+                if (_viewer != null)
+                {
+                    RemoveViewerEventHandler();
+                    this.Controls.Remove(_viewer);
+                }
                 _viewer = value;
+                this.Layout -= new LayoutEventHandler(LayoutChanged);
                 this.Layout += new LayoutEventHandler(LayoutChanged);
                 this.Left = _viewer.Left;
                 this.Top = _viewer.Top;
@@ -99,6 +107,15 @@ namespace JallaNia.Jpeg2000
             _viewer.MouseUp += Viewer_MouseUp;
         }
 
+        private void RemoveViewerEventHandler()
+        {
+            _viewer.FileChanged -= FileChanged;
+            _viewer.ImageLoaded -= ImageLoaded;
+            _viewer.ImageUpdating -= ImageUploading;
+            _viewer.MouseDown -= Viewer_MouseDown;
+            _viewer.MouseUp -= Viewer_MouseUp;
+        }
+
         public void ClearRegion()
         {
             // Walks from the last index down, so if disposing an entry removes it from the list,
@@ -118,10 +135,10 @@ namespace JallaNia.Jpeg2000
         private void Viewer_MouseDown(object sender, MouseEventArgs e)
         {
             // Regions stay hidden while the button is held. The canvas then raises its own
-            // MouseClick with the same arguments.
+            // MouseDown with the same arguments.
             foreach (var g in _displayRegions)
                 g.NeedHide = true;
-            this.OnMouseClick(e);
+            this.OnMouseDown(e);
         }
 
         private void Viewer_MouseUp(object sender, MouseEventArgs e)

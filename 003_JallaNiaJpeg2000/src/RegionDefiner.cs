@@ -45,10 +45,11 @@ namespace JallaNia.Jpeg2000
 			get { return _frame.Canvas; }
 			set
 			{
+				if (_frame.Canvas != null)	_frame.Canvas.RemoveDisplayRegion(this);
 				_frame.Canvas = value;
 				// The frame is reparented first so that the panels already belong to the new
 				// canvas when it is told about this region.
-				value.AddDisplayRegion(this);
+				if (value != null)	value.AddDisplayRegion(this);
 			}
 		}
 
@@ -144,8 +145,8 @@ namespace JallaNia.Jpeg2000
 			Rectangle frameRegion = GetFrameRegion();
 
 			_frame = new Frame(frameRegion, canvas, lineColor, (int)lineWidth, (int)handleSize);
-			// Canvas registration happens here as well as in the Canvas setter, so assigning
-			// Canvas again registers the instance a second time.
+			// Canvas registration happens here as well as in the Canvas setter, which first
+			// takes the instance off the canvas it leaves.
 			canvas.AddDisplayRegion(this);
 
 			// 領域がクリックされたときと変更されたときのイベントハンドラを設定します。
@@ -154,8 +155,8 @@ namespace JallaNia.Jpeg2000
 		}
 
 		/// <summary>
-		/// Only detaches from the canvas; the panels owned by Frame are not disposed here. Calling
-		/// this twice is harmless because Canvas is null after the first call.
+		/// Detaches from the canvas and disposes the panels owned by Frame. Calling this twice is
+		/// harmless because Canvas is null after the first call.
 		/// </summary>
 		public void Dispose()
 		{
@@ -164,6 +165,7 @@ namespace JallaNia.Jpeg2000
 				_frame.Canvas.RemoveDisplayRegion(this);
 				_frame.Canvas = null;
 			}
+			_frame.Dispose();
 		}
 		
 		/// <summary>
@@ -374,7 +376,7 @@ namespace JallaNia.Jpeg2000
 
 			/// <summary>
 			/// Edge modes are bit flags so that corner modes combine them and DrawRegion can test
-			/// for Right or Bottom with a mask. Body is kept apart from the edge bits.
+			/// for the dragged edges with a mask. Body is kept apart from the edge bits.
 			/// </summary>
 			private enum DragMode
 			{
@@ -528,7 +530,7 @@ namespace JallaNia.Jpeg2000
 					// run and make it visible.
 					if (_needHide)
 					{
-						Visible = false;
+						SetVisible();
 					}
 				}
 			}
@@ -630,7 +632,7 @@ namespace JallaNia.Jpeg2000
 				if (_drawingRegion.Width < 0)
 				{
 					_drawingRegion.Width = Math.Abs(_drawingRegion.Width);
-					if ((_dragMode & DragMode.Right) != 0)
+					if ((_dragMode & (DragMode.Left | DragMode.Right)) != 0)
 					{
 						_drawingRegion.X -= _drawingRegion.Width;
 					}
@@ -638,7 +640,7 @@ namespace JallaNia.Jpeg2000
 				if (_drawingRegion.Height < 0)
 				{
 					_drawingRegion.Height = Math.Abs(_drawingRegion.Height);
-					if ((_dragMode & DragMode.Bottom) != 0)
+					if ((_dragMode & (DragMode.Top | DragMode.Bottom)) != 0)
 					{
 						_drawingRegion.Y -= _drawingRegion.Height;
 					}
@@ -689,12 +691,8 @@ namespace JallaNia.Jpeg2000
 					_listComponents[i].SetBounds(components[i].X, components[i].Y, components[i].Width, components[i].Height);
 				}
 
-				// Every layout pass makes the frame visible again, so Visible = false only lasts
-				// until the next position, size, width or handle change.
-				if (!Visible)
-				{
-					Visible = true;
-				}
+				// Every layout pass shows the frame again after NeedHide, as far as Visible allows.
+				SetVisible();
 			}
 
 			private void SetColor()
@@ -754,7 +752,7 @@ namespace JallaNia.Jpeg2000
 					= _handleRight.Visible
 					= _handleLeftBottom.Visible
 					= _handleBottom.Visible
-					= _handleRightBottom.Visible = _visible;
+					= _handleRightBottom.Visible = _visible && !_needHide;
 			}
 
 			private void Frame_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.Design;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using JallaNia.Jpeg2000;
 using Xunit;
@@ -41,6 +44,10 @@ namespace JallaNia.Tests
         }
 
         int Shown(int x, int y) => Ui.Shown(viewer, x, y);
+
+        /// <summary>The engine's own report of an error, as it makes it at any time (a remote file's download).</summary>
+        [DllImport("controller.dll")]
+        static extern int raiseException(string message);
 
         void Mouse(int msg, int x, int y, int keys = 1) => Ui.Mouse(viewer, msg, x, y, keys);
 
@@ -87,6 +94,10 @@ namespace JallaNia.Tests
             Assert.False(string.IsNullOrEmpty(Assert.Single(messages)));
             Assert.Equal("", viewer.FilePath);
             Assert.Equal(Size.Empty, viewer.ImageSize);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.Equal(1, raiseException("later"));               // still reaches the callback
+            Assert.Equal("later", messages.Last());
         }
 
         [Fact]
@@ -207,10 +218,12 @@ namespace JallaNia.Tests
             viewer.MouseMode = MouseModeType.Drag;
             viewer.ZoomPercent = 800;
             var before = viewer.SrcRect;
-            var moved = MouseButtons.None;
+            MouseButtons moved = MouseButtons.None, released = MouseButtons.None;
             viewer.MouseMove += (s, e) => moved = e.Button;
+            viewer.MouseUp += (s, e) => released = e.Button;
             Drag(200, 150, 120, 110);                              // 80 x 40 pixels = 10 x 5 image pixels
             Assert.Equal(MouseButtons.Left, moved);
+            Assert.Equal(MouseButtons.Left, released);
             var after = viewer.SrcRect;
             Assert.Equal(before.X + 10, after.X);
             Assert.Equal(before.Y + 5, after.Y);
@@ -376,6 +389,24 @@ namespace JallaNia.Tests
             Assert.Equal("proxy.example:8080", viewer.Proxy);
             viewer.Proxy = "";
             Assert.Equal("", viewer.Proxy);
+        }
+
+        [Fact]
+        public void ProxySetInTheDesignerIsKept()
+        {
+            var runtime = LicenseManager.CurrentContext;
+            LicenseManager.CurrentContext = new DesigntimeLicenseContext();
+            try
+            {
+                using (var designed = new JuGeMuViewer())
+                {
+                    designed.Proxy = "proxy.example:8080";
+                    Assert.Equal("proxy.example:8080", designed.Proxy);
+                    designed.Proxy = "proxy.example";
+                    Assert.Equal("proxy.example", designed.Proxy);
+                }
+            }
+            finally { LicenseManager.CurrentContext = runtime; }
         }
     }
 }

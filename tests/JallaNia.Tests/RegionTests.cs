@@ -126,6 +126,10 @@ namespace JallaNia.Tests
             Drag(PanelAt(new Rectangle(55, 95, 5, 5)), 30, 0);        // the left handle
             Assert.Equal(new Rectangle(45, 15, 35, 15), region.Region);
             Assert.Equal(3, changed);
+            Drag(PanelAt(new Rectangle(85, 95, 5, 5)), 100, 0);       // the left handle past the right edge
+            Assert.Equal(new Rectangle(80, 15, 15, 15), region.Region);
+            Drag(PanelAt(new Rectangle(175, 75, 5, 5)), 0, 50);       // the top handle past the bottom edge
+            Assert.Equal(new Rectangle(80, 30, 15, 10), region.Region);
         }
 
         [Fact]
@@ -170,6 +174,19 @@ namespace JallaNia.Tests
             canvas.ClearRegion();
             Assert.Empty(canvas.RegionDefiner);
             Assert.Empty(Panels);
+        }
+
+        [Fact]
+        public void AViewerAssignedToACanvasReplacesItsOwn()
+        {
+            canvas = new RegionCanvas();
+            var own = canvas.Viewer;
+            canvas.Viewer = viewer;
+            Open();
+            Region(WhiteQuarter);
+            Assert.DoesNotContain(own, canvas.Controls.Cast<Control>());
+            Ui.Mouse(own, 0x201, 100, 100, 1);
+            Assert.True(Panels.All(p => p.Visible));                   // the old viewer no longer hides the frames
         }
 
         [Fact]
